@@ -1,0 +1,21 @@
+using UnityEngine;
+/// <summary>
+/// Moves the object every physics step, scaled by the frame time.
+/// </summary>
+[System.Serializable]
+public class Move : MonoBehaviour
+{
+	public virtual void  Start()
+	{
+	}
+	
+	public virtual void  FixedUpdate()
+	{
+		// Inside FixedUpdate, Time.deltaTime returns the fixed step length.
+		transform.Translate((transform.forward) * (Time.deltaTime));
+	}
+	
+	public virtual void  Main()
+	{
+	}
+}

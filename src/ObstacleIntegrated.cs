@@ -1,0 +1,40 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class ObstacleIntegrated : MonoBehaviour
+{
+    private Collider other;
+    private bool toggle;
+    public Material material;
+    public Texture texture;
+    public Texture texureOriginal;
+
+    void Start()
+    {
+        // Cached once; Update toggles this collider every frame.
+        other = gameObject.collider;
+    }
+    void Update()
+    {
+        // Disabling the collider lets the player pass through while invisibility is on; the shared
+        // material is swapped too, so every user of it changes.
+        if(Global.isInvisibleOn)
+        {
+            other.enabled = false;
+            material.shader = Shader.Find("Transparent/VertexLit");
+            material.mainTexture = texture;
+            Color c = material.color;
+            // Colour channels run 0 to 1, so 50 gives full opacity rather than half.
+            c.a = 50;
+            material.color = c;
+        }
+        else
+        {
+            other.enabled = true;
+            material.shader = Shader.Find("Mobile/Bumped Diffuse");
+            material.mainTexture = texureOriginal;
+        }
+
+    }
+}
