@@ -59,7 +59,7 @@ public class GameManager : MonoBehaviour {
 	private bool isRequestFriend = false;
 	private bool toggle;									
 	private bool isWWWError = false;
-	private string hostName = "http://riverrush-api.example/RiverRush/";
+	public string hostName = "http://riverrush-api.example/RiverRush/";
 	
 	private bool isElistRegisterWS = false;
 	private bool isElistAuthWS = false;
@@ -524,7 +524,7 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	public virtual void WwwRequestSuccess(string response){
 		if(isElistRegisterWS){
-			
+			isElistRegisterWS = false;
 			// Re-read before adding the 2000-coin bonus so other saved changes are not lost.
 			gameTemplate = json.ReadJsonData();
 			gameTemplate.LifetimeCoins += 2000;

@@ -28,6 +28,7 @@ public class GarvadorProceduralMapGenerator: MonoBehaviour  {
 	public void Awake()
 	{
 		Global.garvadorProceduralMapGenerator = this;
+		Global.PROCEDURAL_MAP_GENERATOR = this;
 		remPath = new Array();
 	
 	}

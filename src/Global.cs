@@ -46,7 +46,7 @@ public class Global : MonoBehaviour{
 
 
 	[System.NonSerialized]
-	public static ProceduralMapGenerator PROCEDURAL_MAP_GENERATOR;
+	public static GarvadorProceduralMapGenerator PROCEDURAL_MAP_GENERATOR;
 	[System.NonSerialized]
 	public static PoolProceduralMapGenerator1 POOL_PROCEDURAL_MAP_GENERATOR;
 	[System.NonSerialized]

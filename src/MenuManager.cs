@@ -66,7 +66,7 @@ public class MenuManager : MonoBehaviour
 	private bool isAppAccessToken;
 	private string responseText;
 	private bool isWWWError;
-	private string hostName = "http://riverrush-api.example/RiverRush/";
+	public string hostName = "http://riverrush-api.example/RiverRush/";
 	private List<GameObject> lastFriends = new List<GameObject>();
 	private bool isThisLevelLoded;
 	private bool isGraphMeSuccess;
