@@ -84,7 +84,7 @@ public class ActiveAnimation
 
 namespace AnimationOrTween
 {
-	public enum Direction { Reverse = -1, Toggle = 0, Forward = 1 }
+	public enum Direction { Reverse = -1, Forward = 1 }
 	public enum EnableCondition { DoNothing }
 	public enum DisableCondition { DoNotDisable }
 }

@@ -310,7 +310,7 @@ namespace UnityEngine
 		public static float fixedDeltaTime { get { return 0.02f; } }
 	}
 
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
 	public static class Application
 	{
@@ -327,7 +327,7 @@ namespace UnityEngine
 		public static void OpenURL(string url) { Host.Print("OpenURL " + url); }
 	}
 
-	public enum KeyCode { None, Space, Escape }
+	public enum KeyCode { None, Space }
 
 	public static class Input
 	{

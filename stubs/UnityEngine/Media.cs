@@ -87,7 +87,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isDone { get { return request.IsCompleted; } }
 		public string text { get { Finish(); return body; } }
 		public string error { get { Finish(); return failure; } }
 

@@ -6,12 +6,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+	public enum ForceMode { Force, Impulse }
 
 	public class Rigidbody : Component
 	{
 		public float mass = 1;
-		public bool useGravity = true, isKinematic;
+		public bool useGravity = true;
 		public Vector3 velocity, angularVelocity;
 		internal Vector3 push, spin;
 		internal HashSet<Collider> inside = new HashSet<Collider>();
@@ -22,16 +22,7 @@ namespace UnityEngine
 		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.rotation * force, mode); }
 		public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { spin += Change(transform.rotation * torque, mode); }
 
-		Vector3 Change(Vector3 force, ForceMode mode)
-		{
-			switch (mode)
-			{
-				case ForceMode.Force: return force * (Time.fixedDeltaTime / mass);
-				case ForceMode.Impulse: return force / mass;
-				case ForceMode.Acceleration: return force * Time.fixedDeltaTime;
-				default: return force;
-			}
-		}
+		Vector3 Change(Vector3 force, ForceMode mode) { return mode == ForceMode.Force ? force * (Time.fixedDeltaTime / mass) : force / mass; }
 	}
 
 	public class Collider : Component
@@ -52,14 +43,12 @@ namespace UnityEngine
 	public class Collision
 	{
 		public GameObject gameObject;
-		public Collider collider;
 		public Vector3 relativeVelocity;
 	}
 
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point;
 		public float distance;
 	}
 
@@ -82,7 +71,7 @@ namespace UnityEngine
 		{
 			List<Collider> colliders = Colliders();
 			foreach (GameObject go in Host.objects.ToArray())
-				if (go.activeInHierarchy && go.rigidbody != null && !go.rigidbody.isKinematic)
+				if (go.activeInHierarchy && go.rigidbody != null)
 					Move(go.rigidbody, colliders);
 		}
 
@@ -137,8 +126,8 @@ namespace UnityEngine
 
 		static void Collide(Rigidbody body, Collider other, string message, Vector3 relativeVelocity)
 		{
-			body.gameObject.SendMessage(message, new Collision { gameObject = other.gameObject, collider = other, relativeVelocity = relativeVelocity }, SendMessageOptions.DontRequireReceiver);
-			other.gameObject.SendMessage(message, new Collision { gameObject = body.gameObject, collider = body.collider, relativeVelocity = relativeVelocity }, SendMessageOptions.DontRequireReceiver);
+			body.gameObject.SendMessage(message, new Collision { gameObject = other.gameObject, relativeVelocity = relativeVelocity }, SendMessageOptions.DontRequireReceiver);
+			other.gameObject.SendMessage(message, new Collision { gameObject = body.gameObject, relativeVelocity = relativeVelocity }, SendMessageOptions.DontRequireReceiver);
 		}
 
 		/// <summary>The nearest solid collider along the ray, leaving out any that holds its origin.</summary>
@@ -157,7 +146,7 @@ namespace UnityEngine
 					&& Slab(origin.z, d.z, min.z, max.z, ref near, ref far))
 				{
 					found = true;
-					hitInfo = new RaycastHit { collider = c, distance = near, point = origin + d * near };
+					hitInfo = new RaycastHit { collider = c, distance = near };
 				}
 			}
 			return found;
