@@ -64,9 +64,15 @@ public abstract class GameTest : IDisposable
 	{
 		StartMenu(save);
 		Play();
+		UntilTheRaftComesOn();
+		Wait(2.1f);
+	}
+
+	/// <summary>Runs the cutscene until the raft comes on.</summary>
+	protected static void UntilTheRaftComesOn()
+	{
 		while (!Raft.activeSelf)
 			Host.Frame();
-		Wait(2.1f);
 	}
 
 	protected static void Send(string name, string message, object value = null)

@@ -51,8 +51,7 @@ public class RunTests : GameTest
 	{
 		StartMenu();
 		Play();
-		while (!Raft.activeSelf)
-			Host.Frame();
+		UntilTheRaftComesOn();
 		Rigidbody body = Raft.rigidbody;
 		Input.acceleration = new Vector3(0.3f, 0, 0);
 		Wait(1.9f);
@@ -77,8 +76,7 @@ public class RunTests : GameTest
 	{
 		StartMenu();
 		Play();
-		while (!Raft.activeSelf)
-			Host.Frame();
+		UntilTheRaftComesOn();
 		Wait(0.1f);
 		Send("Raft", "Jump");
 		Wait(0.1f);
@@ -157,8 +155,7 @@ public class RunTests : GameTest
 		Assert.True(track[2].name != "Straight" && track[3].name == "Straight");
 		Assert.Equal(175, GameObject.Find("PathTrigger").transform.position.z);
 
-		while (!Raft.activeSelf)
-			Host.Frame();
+		UntilTheRaftComesOn();
 		Wait(14);
 		track = GameObject.FindGameObjectsWithTag("Track");
 		Assert.Equal(4, track.Length);

@@ -142,15 +142,11 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in objects.ToArray())
 				foreach (Component c in go.components.ToArray())
-					if (c is Behaviour b && b.awoken && b.enabled && go.activeInHierarchy)
+					// Start once before the first update, the updates only after it.
+					if (c is Behaviour b && b.awoken && b.enabled && go.activeInHierarchy && b.started != (message == "Start"))
 					{
-						if (message == "Start" && !b.started)
-						{
-							b.started = true;
-							Call(b, message, null);
-						}
-						else if (message != "Start" && b.started)
-							Call(b, message, null);
+						b.started = true;
+						Call(b, message, null);
 					}
 		}
 
