@@ -44,7 +44,7 @@ public static class Program
 				Show(GameObject.Find("UIRoot").transform, "");
 				return;
 			case "set":
-				Set(Named(words[1]), words[2]);
+				Set(Named(words[1]), words.Length > 2 ? words[2] : "");
 				return;
 			case "tilt":
 				Input.acceleration = new Vector3(Number(words[1]), 0, 0);
@@ -98,7 +98,7 @@ public static class Program
 		if (go.GetComponent<UILabel>() != null)
 			return ": " + go.GetComponent<UILabel>().text;
 		if (go.GetComponent<UIInput>() != null)
-			return ": " + go.GetComponent<UIInput>().text;
+			return ": " + go.GetComponent<UIInput>().text + (go.GetComponent<UIInput>().selected ? " (marked)" : "");
 		if (go.GetComponent<UISlider>() != null)
 			return ": " + go.GetComponent<UISlider>().sliderValue.ToString("0.##", CultureInfo.InvariantCulture);
 		if (go.GetComponent<UIPopupList>() != null)
