@@ -596,6 +596,19 @@ public class GameManager : MonoBehaviour {
 	}
 	
 	public virtual void WwwRequestFail(){
+		// The failed request's flag is cleared, found in the same order as in WwwRequestSuccess.
+		if(isElistRegisterWS)
+			isElistRegisterWS = false;
+		else if(isElistAuthWS)
+			isElistAuthWS = false;
+		else if(isRegisterWS)
+			isRegisterWS = false;
+		else if(isUserRigisteredWS)
+			isUserRigisteredWS = false;
+		else if(isAuthenticateUpdateWS)
+			isAuthenticateUpdateWS = false;
+		else
+			isAuthenticateWS = false;
 		SwitchLoading(false);
 		popupMessage.text = "Error connecting to E-list please try after some time.";	
 		popupCloseButton.SetActive(true);
@@ -732,6 +745,8 @@ public class GameManager : MonoBehaviour {
 	public virtual void PopulateFriendsList(){									//called when gameOver to display FB game friends
 		Dictionary<string, int> dict = Global.FACEBOOK_FRIENDS;
 		friendsGrid.enabled = false;											
+		foreach(Transform row in friendsGrid.transform)
+			Destroy(row.gameObject);
 		int cnt = 0;															
 		GameObject child;
 		foreach (KeyValuePair<string, int> kvp in dict) {						

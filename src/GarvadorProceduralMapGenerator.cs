@@ -191,16 +191,16 @@ public class GarvadorProceduralMapGenerator: MonoBehaviour  {
 	
 	public void PlaceObstacle(int no)
 	{
-		int i,j = 0 ;
+		int i,j = -1 ;
 		if(cPathInfo.Obstacle.Length > 0)
 		{
-			for(i=0;i<no;i++)
+			for(i=0;i<no && i<cPathInfo.Obstacle.Length;i++)
 			{
 				
 				int random = UnityEngine.Random.Range(0,cPathInfo.Obstacle.Length);
 				
-				// j starts at 0, so index 0 is never chosen first; a single slot makes this loop
-				// endless.
+				// j starts at -1, so any slot may be chosen first; later picks avoid the previous
+				// slot, and no more obstacles are placed than there are slots.
 				if(j == random)
 				{
 					while(j == random)
@@ -217,7 +217,7 @@ public class GarvadorProceduralMapGenerator: MonoBehaviour  {
 	
 	public void PlaceCoins(int no)
 	{
-		int i,j = 0 ;
+		int i,j = -1 ;
 		if(cPathInfo.Coin.Length > 0)
 		{
 			for(i=0;i<no;i++)

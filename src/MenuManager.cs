@@ -567,10 +567,9 @@ public class MenuManager : MonoBehaviour
 			registerUserToDB = false;
 			isUserRigisteredWS = true;
 			// The reply is handled in wsRequestSuccess: an "Error" status there triggers
-			// registration through fb_login.
+			// registration through fb_login, and publish permission is asked after it.
 			string rqstUrl = hostName+"user/check_user_register?UserCode="+WWW.EscapeURL(FacebookInit.facebookInstance.userId);
 			StartCoroutine(WWWRequest.instance.Request(rqstUrl));
-			FacebookInit.facebookInstance.ReauthorizeWithPublishPermissions();
 		}
 		if(isFriendRequestPopup)
 		{
@@ -684,6 +683,7 @@ public class MenuManager : MonoBehaviour
 				StartCoroutine(WWWRequest.instance.Request(rqstUrl));	
 			}
 			isUserRigisteredWS = false;
+			FacebookInit.facebookInstance.ReauthorizeWithPublishPermissions();
 		}
 		else if(isAuthenticateUpdateWS)
 		{	
@@ -708,6 +708,15 @@ public class MenuManager : MonoBehaviour
 	
 	public virtual void  wsRequestFail()
 	{
+		// A failed request clears its flag, found in the same order as in wsRequestSuccess.
+		if(isRegisterWS)
+			isRegisterWS = false;
+		else if(isUserRigisteredWS)
+			isUserRigisteredWS = false;
+		else if(isAuthenticateUpdateWS)
+			isAuthenticateUpdateWS = false;
+		else
+			isAuthenticateWS = false;
 	}
 	
 	public virtual void  ShowMeScore()

@@ -12,7 +12,7 @@ public class Move : MonoBehaviour
 	public virtual void  FixedUpdate()
 	{
 		// Inside FixedUpdate, Time.deltaTime returns the fixed step length.
-		transform.Translate((transform.forward) * (Time.deltaTime));
+		transform.Translate(Vector3.forward * (Time.deltaTime));
 	}
 	
 	public virtual void  Main()

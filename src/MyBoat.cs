@@ -64,7 +64,7 @@ public class MyBoat : MonoBehaviour
 		}
 		if(minVelChk && speed < minVelocity)
 		{
-			vel *= minVelocity / speed;		
+			vel = speed > 0 ? vel * (minVelocity / speed) : transform.forward * minVelocity;
 			thisRigidBody.velocity = vel;
 		}
     }

@@ -25,8 +25,8 @@ public class ObstacleIntegrated : MonoBehaviour
             material.shader = Shader.Find("Transparent/VertexLit");
             material.mainTexture = texture;
             Color c = material.color;
-            // Colour channels run 0 to 1, so 50 gives full opacity rather than half.
-            c.a = 50;
+            // Colour channels run 0 to 1, so 0.5 gives half opacity.
+            c.a = 0.5f;
             material.color = c;
         }
         else

@@ -184,9 +184,9 @@ public class Player : MonoBehaviour
                     trail.SetActive(true);
                     boostToggle = true;
                 }
-                // Boost forces speed to maxVelocity + 5 each step regardless of input; with
-                // magnitude 0 this divides by zero.
-                vel *= (maxVelocity + 5) / magnitude;
+                // Boost forces speed to maxVelocity + 5 each step regardless of input; a raft at
+                // rest is sent forward.
+                vel = magnitude > 0 ? vel * ((maxVelocity + 5) / magnitude) : transform.forward * (maxVelocity + 5);
                 thisRigidBody.velocity = vel;
                 jumpForce = 20000;
                 sideForce = 2000;
@@ -216,12 +216,12 @@ public class Player : MonoBehaviour
                 }
                 
             }
-			// Lifts speed back up to minVelocity, keeping direction, once the raft has first got
-			// going.
-			if(minVelChk && magnitude < minVelocity)
+			// Lifts speed back up to minVelocity, keeping direction (forward from rest), once the
+			// raft has first got going. The speed is read after the clamps above.
+			if(minVelChk && vel.magnitude < minVelocity)
 			{
 				
-				vel *= minVelocity / magnitude;
+				vel = vel.magnitude > 0 ? vel * (minVelocity / vel.magnitude) : transform.forward * minVelocity;
 				if(vel != null )
 					thisRigidBody.velocity = vel; 
 			}

@@ -22,12 +22,14 @@ public class Playertest: MonoBehaviour  {
 	bool jumpToggle = true;
 	
 	bool minVelChk = false;
+	bool toggleMax1, toggleMax2;
 
 	Rigidbody thisRigidBody ;
 	public ParticleSystem magnetPower;
 	public ParticleSystem magnetPower1;
 
 	float magnitude;
+	float score;
 	RaycastHit hit;
 	
 	public Animation girlAnimationTarget = null;
@@ -75,15 +77,16 @@ public class Playertest: MonoBehaviour  {
 				StartCoroutine(AnimateJump());
 			}
 
-			// Runs every frame, so maxVelocity grows with frame count past 2000 and 5000 distance,
-			// with no upper cap.
-			if(Global.distance > 5000)
+			// maxVelocity rises once by 2 past 5000 distance and once by 1 past 2000.
+			if(Global.distance > 5000 && !toggleMax2)
 			{
 				maxVelocity+=2;
+				toggleMax2 = true;
 			}
-			else if(Global.distance > 2000)
+			else if(Global.distance > 2000 && !toggleMax1)
 			{
 				maxVelocity+=1;
+				toggleMax1 = true;
 			}
 		}
 	}
@@ -91,8 +94,7 @@ public class Playertest: MonoBehaviour  {
 	public void FixedUpdate()
 	{
 		if (!Global.gameOver) {
-			// V is read before any clamp below so each clamp rescales the velocity of the previous
-			// step.
+			// V is read before the clamps below, and each clamp rescales it.
 			Vector3 V = thisRigidBody.velocity ;
 			magnitude = thisRigidBody.velocity.magnitude;
 
@@ -142,7 +144,7 @@ public class Playertest: MonoBehaviour  {
 			{
 				// Boost holds speed at maxVelocity + 5, for example 30 when maxVelocity is 25, and
 				// raises jump and side forces to match.
-				V = V*((maxVelocity+5)/magnitude);
+				V = magnitude > 0 ? V*((maxVelocity+5)/magnitude) : transform.forward*(maxVelocity+5);
 				thisRigidBody.velocity = V;
 				jumpForce = 20000;
 				sideForce = 2000;
@@ -167,11 +169,10 @@ public class Playertest: MonoBehaviour  {
 				thisRigidBody.velocity = V;
 			}
 			
-			// Applied after the max clamp; with magnitude zero this would divide by zero, but
-			// minVelChk only becomes true after reaching 5.
-			if(minVelChk && magnitude < minVelocity)
+			// Applied after the max clamp, to the clamped speed; a body at rest is sent forward.
+			if(minVelChk && V.magnitude < minVelocity)
 			{
-				V = V * (minVelocity/magnitude);
+				V = V.magnitude > 0 ? V * (minVelocity/V.magnitude) : transform.forward*minVelocity;
 				thisRigidBody.velocity = V;
 			}
 
@@ -188,9 +189,9 @@ public class Playertest: MonoBehaviour  {
 			}
 			
 			
-			// Adding 0.1 then truncating to int leaves the score unchanged, since (int)(n + 0.1)
-			// is n.
-			Global.score = (int)(Global.score + 0.1f);
+			// The score gains 0.1 a step, kept in a float so the fractions add up.
+			score += 0.1f;
+			Global.score = (int)score;
 			// Distance is ticks divided by 3 times average speed; with integer time, 10 ticks give
 			// 3 times avgSpeed.
 			Global.distance = (Global.time / 3) * Global.avgSpeed ;

@@ -50,7 +50,7 @@ public class bb : MonoBehaviour
         // Returns every spawned obstacle to the pool in spawn order, emptying the list.
         while (obstacles.length > 0)
         {
-            obstacle.transform.parent = null;
+            ((GameObject) obstacles[0]).transform.parent = null;
             PoolManager.Despawn((GameObject) obstacles.Shift());
         }
     }

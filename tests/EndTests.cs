@@ -153,11 +153,16 @@ public class EndTests : GameTest
 		Assert.Equal(2000, Saved.LifetimeCoins);
 		Assert.Equal("You have been awarded 2000 coins.", Game.popupMessage.text);
 
-		api.Stop();
+		string hostName = Game.hostName;
+		Game.hostName = "http://127.0.0.1:1/RiverRush/";
 		Send("GameManager", "OnSend");
 		Host.Frame();
 		Assert.Equal("Error connecting to E-list please try after some time.", Game.popupMessage.text);
 		Assert.True(Game.popupCloseButton.activeSelf && !Game.popupSpinner.gameObject.activeSelf);
+		Game.hostName = hostName;
+		Send("GameManager", "OnRecomand");
+		Wait(0.1f);
+		Assert.Equal(2000, Saved.LifetimeCoins);
 	}
 
 	[Fact]

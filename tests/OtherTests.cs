@@ -41,7 +41,7 @@ public class OtherTests : GameTest
 			boat.minVelocity = 5;
 			boat.maxVelocity = 12;
 			boat.WPS = new[] { Waypoint(20, 1, 0), Waypoint(120, 100, 90), Waypoint(120, 200, 90) };
-			new GameObject("mover").AddComponent<Move>();
+			new GameObject("mover").AddComponent<Move>().transform.eulerAngles = new Vector3(0, 90, 0);
 		});
 		Host.LoadLevel(5);
 		Wait(1.9f);
@@ -49,12 +49,19 @@ public class OtherTests : GameTest
 		Wait(0.2f);
 		Assert.Equal(new Vector3(0, 0, 10), GameObject.Find("test").rigidbody.velocity);
 		Assert.Equal(12, GameObject.Find("boat").rigidbody.velocity.magnitude, 2);
-		Assert.Equal(2.1f, GameObject.Find("mover").transform.position.z, 1);
+		Assert.Equal(2.1f, GameObject.Find("mover").transform.position.x, 1);
 		Wait(2);
 		Assert.Equal(90, GameObject.Find("boat").transform.eulerAngles.y, 0);
 		Assert.Equal(5, Global.time);
 		Assert.Equal(15, Global.distance);
+		Assert.Equal(20, Global.score);
+		Global.time = 500;
+		Wait(0.1f);
+		Assert.Equal(21, GameObject.Find("test").GetComponent<Playertest>().maxVelocity);
 		GameObject.Find("boat").rigidbody.velocity = new Vector3(0, 0, 2);
+		Host.Frame();
+		Assert.Equal(5, GameObject.Find("boat").rigidbody.velocity.magnitude, 2);
+		GameObject.Find("boat").rigidbody.velocity = Vector3.zero;
 		Host.Frame();
 		Assert.Equal(5, GameObject.Find("boat").rigidbody.velocity.magnitude, 2);
 	}

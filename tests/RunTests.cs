@@ -102,6 +102,9 @@ public class RunTests : GameTest
 		body.velocity = new Vector3(0, 0, 8);
 		Host.Frame();
 		Assert.Equal(15, body.velocity.magnitude, 2);
+		body.velocity = Vector3.zero;
+		Host.Frame();
+		Assert.Equal(15, body.velocity.magnitude, 2);
 		Global.time = 180 * 101;
 		Host.Frame();
 		Assert.Equal(new[] { 26f, 16f }, new[] { Rider.maxVelocity, Rider.minVelocity });
@@ -187,7 +190,7 @@ public class RunTests : GameTest
 
 		Global.distance = 1500;
 		bool obstacles = false;
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < 10; i++)
 		{
 			generator.SpawnPath("Straight");
 			obstacles |= Shown("RockN") || Shown("LogN");
@@ -197,6 +200,16 @@ public class RunTests : GameTest
 		for (int i = 0; i < 4; i++)
 			generator.SpawnPath("Straight");
 		Assert.False(Shown("RockN") || Shown("LogN") || Shown("BoulderWall") || Shown("I"));
+
+		PathFixtures last = GameObject.FindGameObjectsWithTag("Track").OrderBy(s => s.transform.position.z).Last().GetComponent<PathFixtures>();
+		for (int i = 0; i < 10; i++)
+			generator.PlaceCoins(1);
+		Assert.Contains(last.Coin[0].Cast<Transform>().First().position, last.content.Cast<GameObject>().Select(item => item.transform.position));
+		last.Obstacle = new[] { last.Obstacle[0] };
+		int placed = last.content.length;
+		generator.PlaceObstacle(2);
+		Assert.Equal(placed + 1, last.content.length);
+		Assert.Equal(last.Obstacle[0].position, ((GameObject)last.content[placed]).transform.position);
 	}
 
 	[Fact]
