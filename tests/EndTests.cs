@@ -2,11 +2,11 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Game over, pause and restart, the mailing list and Facebook after a run (shared/JOBS.md G9-G12).</summary>
+/// <summary>Game over, pause and restart, the mailing list and Facebook after a run.</summary>
 public class EndTests : GameTest
 {
 	[Fact]
-	public void G9_GameOverSavesTheRunPostsTheBestAndShowsTheHighScoreScreen()
+	public void GameOverSavesTheRunPostsTheBestAndShowsTheHighScoreScreen()
 	{
 		StartRun(new RiverRushDataTemplate { FBConnect = true, LifetimeCoins = 100, LifetimeDistance = 50, BestScore = 500 });
 		Global.coinsCollected = 700;
@@ -27,7 +27,7 @@ public class EndTests : GameTest
 	}
 
 	[Fact]
-	public void G9_HighScoreScreenFollowsTheConnectionsAndTheBestIsByCoins()
+	public void HighScoreScreenFollowsTheConnectionsAndTheBestIsByCoins()
 	{
 		StartRun(new RiverRushDataTemplate { FBConnect = true, EListConnect = true, BestScore = 900 });
 		Global.coinsCollected = 400;
@@ -50,7 +50,7 @@ public class EndTests : GameTest
 	}
 
 	[Fact]
-	public void G10_PauseSettingsResumeRestartAndMenu()
+	public void PauseSettingsResumeRestartAndMenu()
 	{
 		StartRun();
 		Send("GameManager", "OnPause");
@@ -96,7 +96,7 @@ public class EndTests : GameTest
 	}
 
 	[Fact]
-	public void G11_NewAddressIsLookedUpRegisteredAndPaidOnce()
+	public void NewAddressIsLookedUpRegisteredAndPaidOnce()
 	{
 		StartRun(new RiverRushDataTemplate { LifetimeCoins = 100 });
 		Send("Raft", "RaftTurnOver");
@@ -119,7 +119,7 @@ public class EndTests : GameTest
 	}
 
 	[Fact]
-	public void G11_SignUpChecksNetworkEmailAndNamesInOrder()
+	public void SignUpChecksNetworkEmailAndNamesInOrder()
 	{
 		StartRun();
 		Application.internetReachability = NetworkReachability.NotReachable;
@@ -141,7 +141,7 @@ public class EndTests : GameTest
 	}
 
 	[Fact]
-	public void G11_KnownAddressIsPaidAtOnceAndAFailedRequestSaysSo()
+	public void KnownAddressIsPaidAtOnceAndAFailedRequestSaysSo()
 	{
 		StartRun();
 		Api("register_elist?FirstName=Kim&LastName=Brook&Email=kim%40example.com");
@@ -166,7 +166,7 @@ public class EndTests : GameTest
 	}
 
 	[Fact]
-	public void G12_FacebookFromTheHighScoreScreenLeadsToTheLikePanel()
+	public void FacebookFromTheHighScoreScreenLeadsToTheLikePanel()
 	{
 		StartRun();
 		Send("Raft", "RaftTurnOver");
@@ -196,7 +196,7 @@ public class EndTests : GameTest
 	}
 
 	[Fact]
-	public void G12_RecommendAsksPermissionFirstAndAReturnWithoutSessionSaysSo()
+	public void RecommendAsksPermissionFirstAndAReturnWithoutSessionSaysSo()
 	{
 		StartRun();
 		Send("GameManager", "OnFacebook");

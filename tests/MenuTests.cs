@@ -2,11 +2,11 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The menu scene (shared/JOBS.md M1-M9).</summary>
+/// <summary>The menu scene.</summary>
 public class MenuTests : GameTest
 {
 	[Fact]
-	public void M1_MenuMakesItsHelpersOnceAndKeepsThem()
+	public void MenuMakesItsHelpersOnceAndKeepsThem()
 	{
 		StartMenu();
 		Assert.True(Shown("appsPanel"));
@@ -26,7 +26,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void M2_NavigateLinksExitAndPlay()
+	public void NavigateLinksExitAndPlay()
 	{
 		StartMenu();
 		Send("MenuManager", "OnMenuFromAdv");
@@ -56,7 +56,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void M3_SettingsShowAndChangeVolumeSensitivityAndControl()
+	public void SettingsShowAndChangeVolumeSensitivityAndControl()
 	{
 		StartMenu();
 		AudioListener.volume = 0.8f;
@@ -87,7 +87,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void M4_ShopShowsAndSellsAnUpgrade()
+	public void ShopShowsAndSellsAnUpgrade()
 	{
 		StartMenu(new RiverRushDataTemplate { PlayerFBName = "Alexandria Rivers", LifetimeCoins = 600 });
 		Send("MenuManager", "OnShop");
@@ -110,7 +110,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void M4_UpgradePricesStepUntilFull()
+	public void UpgradePricesStepUntilFull()
 	{
 		StartMenu(new RiverRushDataTemplate { LifetimeCoins = 10000 });
 		Send("MenuManager", "OnShop");
@@ -129,7 +129,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void M5_FacebookConnectSavesNameAndRegistersThePlayer()
+	public void FacebookConnectSavesNameAndRegistersThePlayer()
 	{
 		StartMenu();
 		Send("MenuManager", "OnFriends");
@@ -147,7 +147,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void M5_FacebookConnectOfflineFailedOrAbandoned()
+	public void FacebookConnectOfflineFailedOrAbandoned()
 	{
 		StartMenu();
 		Send("MenuManager", "OnFriends");
@@ -167,7 +167,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void M6_LeaderboardRowsAlternateMarkThePlayerAndAreReplaced()
+	public void LeaderboardRowsAlternateMarkThePlayerAndAreReplaced()
 	{
 		StartMenu(new RiverRushDataTemplate { FBConnect = true, FbPageLiked = true, BestScore = 950, CoinsCollected = 42 });
 		Wait(0.1f);
@@ -186,7 +186,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void M7_PageLikeIsCheckedOnReturnAndRewarded()
+	public void PageLikeIsCheckedOnReturnAndRewarded()
 	{
 		StartMenu(new RiverRushDataTemplate { FBConnect = true });
 		Wait(0.1f);
@@ -210,7 +210,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void M8_FriendRequestRewardIsPaidOnce()
+	public void FriendRequestRewardIsPaidOnce()
 	{
 		StartMenu(new RiverRushDataTemplate { FBConnect = true, LifetimeCoins = 10 });
 		Wait(0.1f);
@@ -225,7 +225,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void M9_RecommendPostsOnlyWhenAuthorised()
+	public void RecommendPostsOnlyWhenAuthorised()
 	{
 		StartMenu(new RiverRushDataTemplate { FBConnect = true });
 		Wait(0.1f);

@@ -1,11 +1,11 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>The scripts that the example's scenes don't hold, each in a small scene of its own (shared/JOBS.md G14, G15).</summary>
+/// <summary>The scripts that the example's scenes don't hold, each in a small scene of its own.</summary>
 public class OtherTests : GameTest
 {
 	[Fact]
-	public void G14_OnlyScreensWiderThan3To2GetTheHDSprite()
+	public void OnlyScreensWiderThan3To2GetTheHDSprite()
 	{
 		UISprite sprite = null;
 		Host.RegisterLevel(5, "Wide", () =>
@@ -25,7 +25,7 @@ public class OtherTests : GameTest
 	}
 
 	[Fact]
-	public void G15_TestRaftWaypointBoatAndMover()
+	public void TestRaftWaypointBoatAndMover()
 	{
 		Host.RegisterLevel(5, "Movers", () =>
 		{

@@ -2,11 +2,11 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Letters, power-ups, hazards and the splash (shared/JOBS.md G6-G8, G13).</summary>
+/// <summary>Letters, power-ups, hazards and the splash.</summary>
 public class PickupTests : GameTest
 {
 	[Fact]
-	public void G6_TheWholeWordMovesTheBarAndPays1000()
+	public void TheWholeWordMovesTheBarAndPays1000()
 	{
 		StartRun();
 		foreach (string letter in Global.LETTERS.Take(4))
@@ -28,7 +28,7 @@ public class PickupTests : GameTest
 	}
 
 	[Fact]
-	public void G6_AWrongLetterStartsTheWordAgain()
+	public void AWrongLetterStartsTheWordAgain()
 	{
 		StartRun();
 		Global.NEXT_LETTER_TO_GEN = 5;
@@ -43,7 +43,7 @@ public class PickupTests : GameTest
 	}
 
 	[Fact]
-	public void G7_PowerUpsStartWithSavedTimesAndBoostEnds()
+	public void PowerUpsStartWithSavedTimesAndBoostEnds()
 	{
 		StartRun(new RiverRushDataTemplate { MagnetPowerUpTime = 20, BoostPowerUpTime = 3, InvisiblePowerUpTime = 7 });
 		Ahead("Magnet");
@@ -69,7 +69,7 @@ public class PickupTests : GameTest
 	}
 
 	[Fact]
-	public void G8_EachHitCostsATryAndTheLastEndsTheRun()
+	public void EachHitCostsATryAndTheLastEndsTheRun()
 	{
 		StartRun();
 		Assert.Equal(3, Global.noOfTriesLeft);
@@ -85,7 +85,7 @@ public class PickupTests : GameTest
 	}
 
 	[Fact]
-	public void G8_InvisibleRaftPassesThroughSeeThroughObstacles()
+	public void InvisibleRaftPassesThroughSeeThroughObstacles()
 	{
 		StartRun();
 		Global.isInvisibleOn = true;
@@ -101,7 +101,7 @@ public class PickupTests : GameTest
 	}
 
 	[Fact]
-	public void G8_TurningOverOrLandingOnTheWorldEndsTheRun()
+	public void TurningOverOrLandingOnTheWorldEndsTheRun()
 	{
 		StartRun();
 		Send("Raft", "RaftTurnOver");
@@ -114,7 +114,7 @@ public class PickupTests : GameTest
 	}
 
 	[Fact]
-	public void G8_PlaceObstaclesOnASectionsPointsAndRemoveThem()
+	public void PlaceObstaclesOnASectionsPointsAndRemoveThem()
 	{
 		GameObject section = null;
 		Host.RegisterLevel(5, "Section", () =>
@@ -141,7 +141,7 @@ public class PickupTests : GameTest
 	}
 
 	[Fact]
-	public void G13_AHardLandingSplashesOnceUntilTheSplashEnds()
+	public void AHardLandingSplashesOnceUntilTheSplashEnds()
 	{
 		StartRun();
 		Wait(2);

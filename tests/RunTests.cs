@@ -2,11 +2,11 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The start of a run, the HUD, the raft and the track (shared/JOBS.md G1-G5).</summary>
+/// <summary>The start of a run, the HUD, the raft and the track.</summary>
 public class RunTests : GameTest
 {
 	[Fact]
-	public void G1_CutscenePlaysInFullFirstThenFrom22Seconds()
+	public void CutscenePlaysInFullFirstThenFrom22Seconds()
 	{
 		StartMenu(new RiverRushDataTemplate { MagnetPowerUpTime = 20, BoostPowerUpTime = 15, InvisiblePowerUpTime = 12 });
 		Play();
@@ -30,7 +30,7 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void G2_HudShowsCoinsScoreAndEasesTheLetterBar()
+	public void HudShowsCoinsScoreAndEasesTheLetterBar()
 	{
 		StartMenu();
 		Play();
@@ -47,7 +47,7 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void G3_RaftLaunchesSteersJumpsAndCounts()
+	public void RaftLaunchesSteersJumpsAndCounts()
 	{
 		StartMenu();
 		Play();
@@ -72,7 +72,7 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void G3_JumpNeedsContactAndSpeed()
+	public void JumpNeedsContactAndSpeed()
 	{
 		StartMenu();
 		Play();
@@ -92,7 +92,7 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void G3_SpeedIsHeldBetweenLimitsThatRiseWithDistance()
+	public void SpeedIsHeldBetweenLimitsThatRiseWithDistance()
 	{
 		StartRun();
 		Rigidbody body = Raft.rigidbody;
@@ -114,7 +114,7 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void G3_TouchButtonsSteerTurnAndLean()
+	public void TouchButtonsSteerTurnAndLean()
 	{
 		StartRun();
 		Wait(2);
@@ -136,7 +136,7 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void G3_OverTheWorldForASecondEndsTheRun()
+	public void OverTheWorldForASecondEndsTheRun()
 	{
 		StartRun();
 		Raft.transform.position = new Vector3(30, 0.5f, Raft.transform.position.z);
@@ -148,7 +148,7 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void G4_TrackAllocatesAheadAndKeepsTheLastFour()
+	public void TrackAllocatesAheadAndKeepsTheLastFour()
 	{
 		StartMenu();
 		Play();
@@ -167,7 +167,7 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void G4_ItemsComeByDistanceAndGoWithTheirSection()
+	public void ItemsComeByDistanceAndGoWithTheirSection()
 	{
 		StartMenu();
 		Play();
@@ -213,7 +213,7 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void G4_YBranchFollowsTheRaftsSide()
+	public void YBranchFollowsTheRaftsSide()
 	{
 		StartMenu();
 		Play();
@@ -229,7 +229,7 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void G5_PooledTrackTakesSegmentsFromBothPoolsEndToEnd()
+	public void PooledTrackTakesSegmentsFromBothPoolsEndToEnd()
 	{
 		Host.RegisterLevel(5, "PoolTest", () =>
 		{
