@@ -11,6 +11,4 @@ public class GameOverScript : MonoBehaviour
 			Global.gameOver = true;
 		}
 	}
-	public virtual void Main() {
-	}
 }

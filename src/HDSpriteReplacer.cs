@@ -12,6 +12,4 @@ public class HDSpriteReplacer : MonoBehaviour
 		if (!(deviceRatio <= 1.5f))
 			mySprite.spriteName = replaceSpriteName;
 	}
-	public virtual void Main() {
-	}
 }

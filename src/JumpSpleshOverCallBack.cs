@@ -9,6 +9,4 @@ public class JumpSpleshOverCallBack : MonoBehaviour
 	public virtual void JumpSpleshOver () {
 		Global.isSplash = false;
 	}
-	public virtual void Main() {
-	}
 }

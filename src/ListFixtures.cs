@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Concurrent;
 
 [System.Serializable]
 public class ListFixtures : MonoBehaviour 
@@ -19,7 +18,5 @@ public class ListFixtures : MonoBehaviour
 	// Update is called once per frame
 	public virtual void Update () {
 	
-	}
-	public virtual void Main() {
 	}
 }

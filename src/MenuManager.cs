@@ -820,8 +820,4 @@ public class MenuManager : MonoBehaviour
 			isThisLevelLoded = true;
 		}
 	}
-	
-	public virtual void  Main()
-	{
-	}
 }

@@ -14,8 +14,4 @@ public class Move : MonoBehaviour
 		// Inside FixedUpdate, Time.deltaTime returns the fixed step length.
 		transform.Translate(Vector3.forward * (Time.deltaTime));
 	}
-	
-	public virtual void  Main()
-	{
-	}
 }
