@@ -179,7 +179,6 @@ public class GameManager : MonoBehaviour {
 		FacebookInit.facebookInstance.eventListener = this.gameObject;
 		SetControls();
 		json = new JsonFxRiverRush();
-		gameTemplate =  new RiverRushDataTemplate();
 		gameTemplate = json.ReadJsonData();
 		Global.MAGNET_POWER_UP_TIME = gameTemplate.MagnetPowerUpTime;
 		Global.BOOST_POWER_UP_TIME = gameTemplate.BoostPowerUpTime;
@@ -252,9 +251,8 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	public void ResetData(){										//function to call everytime game is restarted
 		// Only the y component of gravity is reset; x and z are kept.
-		float gravity = -9.81f;										//default gravity
 		Vector3 g = Physics.gravity;
-		g.y = gravity; 
+		g.y = -9.81f;											//default gravity
 		Physics.gravity = g; 
 		// A run left from the pause screen would otherwise carry a timeScale of 0 into the next
 		// scene.
@@ -536,8 +534,7 @@ public class GameManager : MonoBehaviour {
 			popupCloseButton.SetActive(true);
 		}
 		else if(isElistAuthWS){
-			object dict = Json.Deserialize(response);
-			IDictionary dictionary = dict as IDictionary;
+			IDictionary dictionary = Json.Deserialize(response) as IDictionary;
 			
 			// An "Error" status from the lookup means the email is not on the list yet, so a
 			// registration request follows. Any other reply means it is already there, and the
@@ -562,8 +559,7 @@ public class GameManager : MonoBehaviour {
 		}else if(isRegisterWS){
 			isRegisterWS = false;
 		}else if(isUserRigisteredWS){
-			object dict = Json.Deserialize(response);
-			IDictionary dictionary = dict as IDictionary;
+			IDictionary dictionary = Json.Deserialize(response) as IDictionary;
 			// An "Error" status means the Facebook user is not on the server yet; the user name is
 			// sent as both first and last name.
 			if(dictionary.Contains("Status") && object.Equals(dictionary["Status"], "Error")){
@@ -577,8 +573,7 @@ public class GameManager : MonoBehaviour {
 		}else if(isAuthenticateUpdateWS){
 			isAuthenticateUpdateWS = false;
 		}else if(isAuthenticateWS){
-			object dict = Json.Deserialize(response);
-			IDictionary dictionary = dict as IDictionary;
+			IDictionary dictionary = Json.Deserialize(response) as IDictionary;
 			if(dictionary.Contains("Status") && object.Equals(dictionary["Status"], "Success")){
 				IDictionary dataDictionary = dictionary["Data"] as IDictionary;
 				// "0" means publish permission has not been recorded yet, so it is requested
@@ -751,7 +746,6 @@ public class GameManager : MonoBehaviour {
 		GameObject child;
 		foreach (KeyValuePair<string, int> kvp in dict) {						
 				
-				child = null;													
 				// Odd rows (1st, 3rd, ...) use list1 and even rows list2, giving alternating row
 				// styles.
 				if((cnt+1)%2 !=0 ){												
@@ -766,11 +760,11 @@ public class GameManager : MonoBehaviour {
 				f.noLabel.text = (cnt+1).ToString();							//convert int to string 
 				
 				//name
-				if(kvp.Key.ToString().Length > 15){								//if length is more then 15
+				if(kvp.Key.Length > 15){								//if length is more then 15
 					// Names over 15 characters show as 15 characters plus "...".
-					f.nameLabel.text = kvp.Key.ToString().Substring(0,15)+"...";	//display 15 characters and add ... to it
+					f.nameLabel.text = kvp.Key.Substring(0,15)+"...";	//display 15 characters and add ... to it
 				}else{
-					f.nameLabel.text = kvp.Key.ToString();						//display as is
+					f.nameLabel.text = kvp.Key;						//display as is
 				}
 				
 				//score
@@ -782,7 +776,7 @@ public class GameManager : MonoBehaviour {
 					// The [FF0000] prefix is an NGUI color tag that shows the current user's row
 					// in red.
 					f.noLabel.text = "[FF0000]"+f.noLabel.text;
-					if(kvp.Key.ToString().Length > 15){
+					if(kvp.Key.Length > 15){
 						f.nameLabel.text = "[FF0000]"+f.nameLabel.text.Substring(0,15)+"...";	
 					}else{
 						f.nameLabel.text = "[FF0000]"+f.nameLabel.text;

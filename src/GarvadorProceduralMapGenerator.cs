@@ -287,7 +287,7 @@ public class GarvadorProceduralMapGenerator: MonoBehaviour  {
 	{ 
 		// Returns true with per percent chance: Range(0,100) gives 0 to 99, so per 25 is true for
 		// 25 of the 100 values.
-		return (UnityEngine.Random.Range(0,100)<per)?true:false;
+		return UnityEngine.Random.Range(0,100)<per;
 	}
 	
 

@@ -7,9 +7,9 @@ public class HDSpriteReplacer : MonoBehaviour
 	public string replaceSpriteName;
 	public virtual void OnEnable() {
 		// Uses the monitor's current resolution, not the game window size.
-		float deviceRatio = ((float)Screen.currentResolution.width) / ((float)Screen.currentResolution.height);
+		float deviceRatio = (float)Screen.currentResolution.width / Screen.currentResolution.height;
 		// Only screens wider than 3:2 get the alternate sprite; a 1.5 ratio keeps the original.
-		if (!(deviceRatio <= 1.5f))
+		if (deviceRatio > 1.5f)
 			mySprite.spriteName = replaceSpriteName;
 	}
 }

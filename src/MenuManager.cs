@@ -131,7 +131,7 @@ public class MenuManager : MonoBehaviour
 			NGUITools.SetActive(appsPanel.gameObject,true);
 			NGUITools.SetActive(mainMenuPanel.gameObject,false);
 			NGUITools.SetActive(initBackground,false);
-			DontDestroyOnLoad(((GameObject)Instantiate(audioController)));	
+			DontDestroyOnLoad(Instantiate(audioController));	
 		}
 		else
 		{
@@ -250,7 +250,7 @@ public class MenuManager : MonoBehaviour
 		// Names longer than 10 characters are cut to 8 plus "..", so an 11-character name shows as
 		// 10 characters.
 		if(gameTemplate.PlayerFBName.Length > 10) {
-			playerName.text = ((gameTemplate.PlayerFBName.Substring(0,8))) + ("..");
+			playerName.text = gameTemplate.PlayerFBName.Substring(0,8) + "..";
 		}
 		else {
 			playerName.text = gameTemplate.PlayerFBName;
@@ -266,8 +266,8 @@ public class MenuManager : MonoBehaviour
 		}
 		else
 		{
-			speedBoosterLabel.text = (gameTemplate.BoostUpgradeValue.ToString()) + (" coins");		
-			speedBoosterLabelButton.text = ((("-")) + gameTemplate.BoostUpgradeValue.ToString()) + " coins";
+			speedBoosterLabel.text = gameTemplate.BoostUpgradeValue.ToString() + " coins";		
+			speedBoosterLabelButton.text = "-" + gameTemplate.BoostUpgradeValue.ToString() + " coins";
 		}
 		magnetProgressBar.sliderValue = Global.POWERUP_PROGRESS_POS[gameTemplate.MagnetSliderValue];
 		if(gameTemplate.MagnetSliderValue==5)
@@ -277,8 +277,8 @@ public class MenuManager : MonoBehaviour
 		}
 		else
 		{
-			magnetLabel.text = (gameTemplate.MagnetUpgradeValue.ToString()) + (" coins");
-			magnetLabelButton.text = ((("-")) + gameTemplate.MagnetUpgradeValue.ToString()) + " coins";
+			magnetLabel.text = gameTemplate.MagnetUpgradeValue.ToString() + " coins";
+			magnetLabelButton.text = "-" + gameTemplate.MagnetUpgradeValue.ToString() + " coins";
 		}
 	}
 	
@@ -296,16 +296,16 @@ public class MenuManager : MonoBehaviour
 				// Costs grow in steps: +250 below 750, +500 below 1250, +750 below 2000, then
 				// +1000. Starting from 500 this gives 750, 1250, 2000, 3000. Each level also adds
 				// 5 to the power-up time. The change is saved before the labels are refreshed.
-				gameTemplate.LifetimeCoins = (System.Int32)(gameTemplate.LifetimeCoins-gameTemplate.BoostUpgradeValue);				
+				gameTemplate.LifetimeCoins = gameTemplate.LifetimeCoins-gameTemplate.BoostUpgradeValue;				
 				gameTemplate.BoostSliderValue = gameTemplate.BoostSliderValue + 1;
 				if(gameTemplate.BoostUpgradeValue<750)
-					gameTemplate.BoostUpgradeValue = (System.Int32)(gameTemplate.BoostUpgradeValue + 250);				
+					gameTemplate.BoostUpgradeValue = gameTemplate.BoostUpgradeValue + 250;				
 				else if(gameTemplate.BoostUpgradeValue < 1250)
-					gameTemplate.BoostUpgradeValue = (System.Int32)(gameTemplate.BoostUpgradeValue + 500);				
+					gameTemplate.BoostUpgradeValue = gameTemplate.BoostUpgradeValue + 500;				
 				else if(gameTemplate.BoostUpgradeValue < 2000)
-					gameTemplate.BoostUpgradeValue = (System.Int32)(gameTemplate.BoostUpgradeValue + 750);				
+					gameTemplate.BoostUpgradeValue = gameTemplate.BoostUpgradeValue + 750;				
 				else
-					gameTemplate.BoostUpgradeValue = (System.Int32)(gameTemplate.BoostUpgradeValue + 1000);							
+					gameTemplate.BoostUpgradeValue = gameTemplate.BoostUpgradeValue + 1000;							
 				gameTemplate.BoostPowerUpTime = gameTemplate.BoostPowerUpTime+5;
 				json.WriteJsonData(gameTemplate);
 				SetInfo();
@@ -324,17 +324,17 @@ public class MenuManager : MonoBehaviour
 			else
 			{	
 				// Same pricing and duration steps as the boost upgrade.
-				gameTemplate.LifetimeCoins = (System.Int32)(gameTemplate.LifetimeCoins-gameTemplate.MagnetUpgradeValue);				
+				gameTemplate.LifetimeCoins = gameTemplate.LifetimeCoins-gameTemplate.MagnetUpgradeValue;				
 				gameTemplate.MagnetSliderValue = gameTemplate.MagnetSliderValue + 1;
 				if(gameTemplate.MagnetUpgradeValue < 750)					
-					gameTemplate.MagnetUpgradeValue = (System.Int32)(gameTemplate.MagnetUpgradeValue + 250);				
+					gameTemplate.MagnetUpgradeValue = gameTemplate.MagnetUpgradeValue + 250;				
 				else if(gameTemplate.MagnetUpgradeValue < 1250)					
-					 gameTemplate.MagnetUpgradeValue = (System.Int32)(gameTemplate.MagnetUpgradeValue + 500);				
+					 gameTemplate.MagnetUpgradeValue = gameTemplate.MagnetUpgradeValue + 500;				
 				else if(gameTemplate.MagnetUpgradeValue < 2000)					
-					gameTemplate.MagnetUpgradeValue = (System.Int32)(gameTemplate.MagnetUpgradeValue + 750);				
+					gameTemplate.MagnetUpgradeValue = gameTemplate.MagnetUpgradeValue + 750;				
 				else					
-					gameTemplate.MagnetUpgradeValue = (System.Int32)(gameTemplate.MagnetUpgradeValue + 1000);				
-				gameTemplate.MagnetPowerUpTime = (System.Int32)((gameTemplate.MagnetPowerUpTime+5));
+					gameTemplate.MagnetUpgradeValue = gameTemplate.MagnetUpgradeValue + 1000;				
+				gameTemplate.MagnetPowerUpTime = gameTemplate.MagnetPowerUpTime+5;
 				json.WriteJsonData(gameTemplate);
 				SetInfo();
 			} 
@@ -612,7 +612,7 @@ public class MenuManager : MonoBehaviour
 		i = 0;
 		foreach (KeyValuePair<string, int> entry in facebookFriends)
 		{
-				GameObject list = null;
+				GameObject list;
 				// Rows alternate between list1 on odd ranks and list2 on even ranks. The rank
 				// follows the dictionary's enumeration order.
 				if((i+1)%2!=0)
@@ -621,34 +621,34 @@ public class MenuManager : MonoBehaviour
 					list = NGUITools.AddChild(friendsGrid.gameObject,list2);
 				lastFriends.Add(list);
 				ListFixtures listFixtures = list.GetComponent(typeof(ListFixtures)) as ListFixtures;
-				listFixtures.noLabel.text = (((i+1))).ToString();
+				listFixtures.noLabel.text = (i+1).ToString();
 				// Names longer than 15 characters are cut to 15 plus "...".
-				if (entry.Key.ToString().Length > 15) {
-					listFixtures.nameLabel.text = (entry.Key.Substring(0,15)) + "...";
+				if (entry.Key.Length > 15) {
+					listFixtures.nameLabel.text = entry.Key.Substring(0,15) + "...";
 				}
 				else {
-					listFixtures.nameLabel.text = entry.Key.ToString();
+					listFixtures.nameLabel.text = entry.Key;
 				}				
 				listFixtures.scoreLabel.text = entry.Value.ToString();								
 				if (entry.Key == FacebookInit.facebookInstance.userName) 
 				{
 					// "[FF0000]" is an NGUI colour tag that marks the player's own row in red.
 					// That row shows the higher of the local best score and the reported score.
-					listFixtures.noLabel.text = (("[FF0000]") + listFixtures.noLabel.text);
-					if (entry.Key.ToString().Length > 15) {
-						listFixtures.nameLabel.text = (("[FF0000]") + listFixtures.nameLabel.text.Substring(0,15)) + "...";
+					listFixtures.noLabel.text = "[FF0000]" + listFixtures.noLabel.text;
+					if (entry.Key.Length > 15) {
+						listFixtures.nameLabel.text = "[FF0000]" + listFixtures.nameLabel.text.Substring(0,15) + "...";
 					}
 					else {
-						listFixtures.nameLabel.text = ("[FF0000]") + listFixtures.nameLabel.text;
+						listFixtures.nameLabel.text = "[FF0000]" + listFixtures.nameLabel.text;
 					}
 					if (gameTemplate.BestScore > entry.Value) {
-						listFixtures.scoreLabel.text = ("[FF0000]") + gameTemplate.BestScore.ToString();
+						listFixtures.scoreLabel.text = "[FF0000]" + gameTemplate.BestScore.ToString();
 					}
 					else {
-						listFixtures.scoreLabel.text = ("[FF0000]") + entry.Value.ToString();
+						listFixtures.scoreLabel.text = "[FF0000]" + entry.Value.ToString();
 					}
 				}
-				list.name = ("List") + i.ToString();
+				list.name = "List" + i.ToString();
 				i++;				
 		}				
 		NGUITools.SetActive(friendsScrollPanel.gameObject,true);
@@ -663,7 +663,6 @@ public class MenuManager : MonoBehaviour
 	/// </summary>
 	public virtual void  wsRequestSuccess(string response)
 	{
-		object jsonObj = null;
 		IDictionary dataElement = null;
 		IDictionary search = null;		
 		if(isRegisterWS)
@@ -673,8 +672,7 @@ public class MenuManager : MonoBehaviour
 		}
 		else if(isUserRigisteredWS)
 		{	
-			jsonObj = Json.Deserialize(response);
-      		dataElement = jsonObj as IDictionary;
+			dataElement = Json.Deserialize(response) as IDictionary;
 			if(dataElement.Contains("Status") && object.Equals(dataElement["Status"], "Error"))
 			{
 				
@@ -691,8 +689,7 @@ public class MenuManager : MonoBehaviour
 		}
 		else if(isAuthenticateWS)
 		{
-			jsonObj = Json.Deserialize(response);
-      		dataElement = jsonObj as IDictionary;
+			dataElement = Json.Deserialize(response) as IDictionary;
 			if(dataElement.Contains("Status") && object.Equals(dataElement["Status"], "Success"))
 			{
 				search = dataElement["Data"] as IDictionary;
@@ -737,8 +734,7 @@ public class MenuManager : MonoBehaviour
 			isWWWError = true;
 			
 		}
-		object jsonObj = Json.Deserialize(w.text);
-		IDictionary dataElement = jsonObj as IDictionary;
+		IDictionary dataElement = Json.Deserialize(w.text) as IDictionary;
 		IDictionary search  = dataElement["Data"] as IDictionary;
 	}
 	
@@ -774,7 +770,7 @@ public class MenuManager : MonoBehaviour
 			if(!gameTemplate.FbFriendsPosted)
 			{
 				gameTemplate.FbFriendsPosted = true;
-				gameTemplate.LifetimeCoins = (System.Int32)(gameTemplate.LifetimeCoins + 500);
+				gameTemplate.LifetimeCoins = gameTemplate.LifetimeCoins + 500;
 				json.WriteJsonData(gameTemplate);
 			}
 		}
@@ -794,7 +790,7 @@ public class MenuManager : MonoBehaviour
 		// The template is re-read before adding 5000, so changes saved elsewhere are not
 		// overwritten by a stale copy.
 		gameTemplate = json.ReadJsonData();
-		gameTemplate.LifetimeCoins = (System.Int32)(gameTemplate.LifetimeCoins + 5000);
+		gameTemplate.LifetimeCoins = gameTemplate.LifetimeCoins + 5000;
 		gameTemplate.FbPageLiked = true;
 		json.WriteJsonData(gameTemplate);		
 		StartCoroutine(PanelFade(FadeState.IN, facebookPanel, 0.3f));

@@ -12,6 +12,6 @@ public class Move : MonoBehaviour
 	public virtual void  FixedUpdate()
 	{
 		// Inside FixedUpdate, Time.deltaTime returns the fixed step length.
-		transform.Translate(Vector3.forward * (Time.deltaTime));
+		transform.Translate(Vector3.forward * Time.deltaTime);
 	}
 }

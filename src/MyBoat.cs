@@ -32,10 +32,9 @@ public class MyBoat : MonoBehaviour
             // Eases the yaw toward the waypoint's own heading, not toward its position, covering
             // about 2 × deltaTime of the gap per frame.
             float angle = Mathf.LerpAngle(transform.eulerAngles.y, WPS[index].eulerAngles.y, Time.deltaTime * 2);
-			Vector3 y = transform.eulerAngles;
-			float z = 0;
-			y.y = z = angle; 
-			transform.eulerAngles = (y);
+			Vector3 angles = transform.eulerAngles;
+			angles.y = angle;
+			transform.eulerAngles = angles;
         }
     }
 

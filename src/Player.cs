@@ -111,9 +111,8 @@ public class Player : MonoBehaviour
             if (chkGameOverTime && Time.time > gmOverTime)
             {
 				// Stronger gravity so the raft drops quickly once it has left the course.
-				float y = -25;
 				Vector3 gravity = Physics.gravity;
-				gravity.y = y;
+				gravity.y = -25;
 				Physics.gravity = gravity;
 				          
 				Global.gameOver = true;
@@ -203,9 +202,8 @@ public class Player : MonoBehaviour
                     Global.isInvisibleOn = false;
                     jumpForce = 14000;
                     sideForce = 1000;
-					float y = -9.81f;
 					Vector3 gravity = Physics.gravity;
-					gravity.y = y;
+					gravity.y = -9.81f;
 					Physics.gravity = gravity;
                 }
             }
@@ -222,8 +220,7 @@ public class Player : MonoBehaviour
 			{
 				
 				vel = vel.magnitude > 0 ? vel * (minVelocity / vel.magnitude) : transform.forward * minVelocity;
-				if(vel != null )
-					thisRigidBody.velocity = vel; 
+				thisRigidBody.velocity = vel;
 			}
 
             Global.currentSpeed = thisRigidBody.velocity.magnitude;

@@ -18,8 +18,7 @@ public class bb : MonoBehaviour
         // Every direct child is a candidate spawn point, gathered once in Awake.
         foreach (Transform tr in transform)
         {
-            Transform position = tr;
-            positions.Add(position);
+            positions.Add(tr);
         }
     }
     void PlaceObstacles(int loop)
