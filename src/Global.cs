@@ -48,7 +48,7 @@ public class Global : MonoBehaviour{
 	[System.NonSerialized]
 	public static GarvadorProceduralMapGenerator PROCEDURAL_MAP_GENERATOR;
 	[System.NonSerialized]
-	public static PoolProceduralMapGenerator1 POOL_PROCEDURAL_MAP_GENERATOR;
+	public static PoolProceduralMapGenerator POOL_PROCEDURAL_MAP_GENERATOR;
 	[System.NonSerialized]
 	public static GarvadorProceduralMapGenerator garvadorProceduralMapGenerator;
 	[System.NonSerialized]

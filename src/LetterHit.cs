@@ -25,7 +25,7 @@ public class LetterHit : MonoBehaviour{
 			// Reset here so the next pickup never reads LETTERS past its end. A completed word
 			// adds 1000 coins.
 			if(Global.NEXT_LETTER == Global.LETTERS.Length){
-				StartCoroutine_Auto(RRPArticleEffect());
+				StartCoroutine_Auto(RiverRushParticleEffect());
 				Global.NEXT_LETTER = 0;
 				Global.NEXT_LETTER_TO_GEN = 0;
 				Global.coinsCollected += 1000;
@@ -50,7 +50,7 @@ public class LetterHit : MonoBehaviour{
 
 	public string letterType;
 
-	public IEnumerator RRPArticleEffect(){
+	public IEnumerator RiverRushParticleEffect(){
 		var rrParticle = PoolManager.Spawn("RiverRushParticle", new Vector3(-0.004021972f,0.9220123f,-0.009724306f), Quaternion.Euler(Vector3.right * -90));
 		rrParticle.particleSystem.Play();
 		yield return new WaitForSeconds(2);

@@ -4,7 +4,7 @@ using UnityEngine;
 [Serializable]
 public class ObstacleIntegrated : MonoBehaviour
 {
-    private Collider other;
+    private Collider thisCollider;
     private bool toggle;
     public Material material;
     public Texture texture;
@@ -13,7 +13,7 @@ public class ObstacleIntegrated : MonoBehaviour
     void Start()
     {
         // Cached once; Update toggles this collider every frame.
-        other = gameObject.collider;
+        thisCollider = gameObject.collider;
     }
     void Update()
     {
@@ -21,7 +21,7 @@ public class ObstacleIntegrated : MonoBehaviour
         // material is swapped too, so every user of it changes.
         if(Global.isInvisibleOn)
         {
-            other.enabled = false;
+            thisCollider.enabled = false;
             material.shader = Shader.Find("Transparent/VertexLit");
             material.mainTexture = texture;
             Color c = material.color;
@@ -31,7 +31,7 @@ public class ObstacleIntegrated : MonoBehaviour
         }
         else
         {
-            other.enabled = true;
+            thisCollider.enabled = true;
             material.shader = Shader.Find("Mobile/Bumped Diffuse");
             material.mainTexture = texureOriginal;
         }

@@ -126,7 +126,7 @@ public class PickupTests : GameTest
 				new GameObject("point" + i).transform.parent = section.transform;
 			section.transform.FindChild("point1").localPosition = new Vector3(0, 0, 10);
 			section.transform.FindChild("point2").localPosition = new Vector3(0, 0, 20);
-			section.AddComponent<bb>();
+			section.AddComponent<ObstaclePlacer>();
 		});
 		Host.LoadLevel(5);
 		section.transform.position = new Vector3(0, 0, 100);

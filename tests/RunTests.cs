@@ -233,7 +233,7 @@ public class RunTests : GameTest
 	{
 		Host.RegisterLevel(5, "PoolTest", () =>
 		{
-			PoolProceduralMapGenerator1 generator = new GameObject("generator").AddComponent<PoolProceduralMapGenerator1>();
+			PoolProceduralMapGenerator generator = new GameObject("generator").AddComponent<PoolProceduralMapGenerator>();
 			generator.pool1 = Pool("A", 12);
 			generator.pool2 = Pool("B", 3);
 			GameObject trigger = new GameObject("trigger");

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 [Serializable]
-public class bb : MonoBehaviour
+public class ObstaclePlacer : MonoBehaviour
 {
     public int maxObstacles;
     private UnityScript.Lang.Array obstacles;

@@ -4,7 +4,7 @@ using Array = UnityScript.Lang.Array;
 
 [Serializable]
 
-public class PoolProceduralMapGenerator1: MonoBehaviour  {
+public class PoolProceduralMapGenerator: MonoBehaviour  {
 	public GameObject pool1;
 	public GameObject pool2;
 	public Transform pathTrigger;
