@@ -557,7 +557,7 @@ public class MenuManager : MonoBehaviour
 		gameTemplate = json.ReadJsonData();
 		// The saved name is replaced whenever it differs from the Facebook name. This also covers
 		// the default "Player".
-		if((gameTemplate.PlayerFBName == "Player") || gameTemplate.PlayerFBName != FacebookInit.facebookInstance.userName)
+		if(gameTemplate.PlayerFBName == "Player" || gameTemplate.PlayerFBName != FacebookInit.facebookInstance.userName)
 		{
 			gameTemplate.PlayerFBName = FacebookInit.facebookInstance.userName;
 			json.WriteJsonData(gameTemplate);
